@@ -1138,7 +1138,7 @@ namespace NortaRel
               }
 
               if ((ConfigurationCheckAdr == 0) && ((UInt16)Key != 0))
-                ConfigurationCheckAdr = (UInt16)(3000 + countModul * 10);
+                ConfigurationCheckAdr = (UInt16)(3000 + countGeraet * 20);
 
               countGeraet++;
             }
