@@ -31,6 +31,7 @@ namespace NortaRel {
 
         private TTTyp tttyp = TTTyp.TTRE;
         private bool isUpdating;
+        private bool abbruch;
 
         private string oldDebug = "";
 
@@ -141,6 +142,7 @@ namespace NortaRel {
 			try
 			{
 				isUpdating = true;
+				abbruch = false;
 				StreamReader sr = null;
 				SerialPort serialPort = null;
 				try
@@ -210,8 +212,9 @@ namespace NortaRel {
 							for (timeout = 0; !response.Contains('\x06') && timeout < 5000; timeout++)
 							{
 								// DoEvents keeps the window painting and clickable during the
-								// wait.
+								// wait; a Cancel click handled there ends the download here.
 								Application.DoEvents();
+								if (abbruch) throw new Exception("Abbruch");
 								if (serialPort.BytesToRead > 0)
                                 {
                                     response = serialPort.ReadExisting();
@@ -223,10 +226,10 @@ namespace NortaRel {
                             }
 							if (timeout == 5000) throw new Exception("Timeout");
 						}
-						// Counts each line plus 2 bytes for CR LF, so size tracks the file length.
-						// An empty file never enters the loop, so the division below is never
-						// reached.
-						size = size + line.Length + 2;
+						// Counts each line plus 2 bytes for CR LF, at most the file length, since LF
+						// line ends or a last line without one count less. An empty file never
+						// enters the loop, so the division below is never reached.
+						size = Math.Min(size + line.Length + 2, fileInfo.Length);
 						// Example: a 20480-byte file after 5120 bytes gives 25.
 						int newProgressValue = (int)(100 * size / fileInfo.Length);
 						// The log is rewritten only when the whole percentage changes, which
@@ -297,6 +300,7 @@ namespace NortaRel {
             try
             {
                 isUpdating = true;
+                abbruch = false;
                 StreamReader sr = null;
                 SerialPort serialPort = null;
                 try
@@ -312,8 +316,8 @@ namespace NortaRel {
 					// Cancelling here returns before the port is opened. The finally below still
 					// closes the reader and re-enables the controls.
 					if (MessageBox.Show(this, language.TTP_Downloadmodus, language.Downloadmodus, MessageBoxButtons.OKCancel,MessageBoxIcon.Hand) == DialogResult.Cancel) return ;
-		            Debug("Opening " + (string)comboBox_COMPort.SelectedItem +"\r\n", Color.Black);
-		            serialPort = new SerialPort((string)comboBox_COMPort.SelectedItem, 38400);
+		            Debug("Opening " + comboBox_COMPort.Text +"\r\n", Color.Black);
+		            serialPort = new SerialPort(comboBox_COMPort.Text, 38400);
 		            serialPort.Open();
 		            button_Download.Enabled = false;
 		            button_openFile.Enabled = false;
@@ -344,12 +348,13 @@ namespace NortaRel {
 						        if (serialPort.BytesToRead > 0) response = serialPort.ReadExisting();
                                 timeout++;
 						        Application.DoEvents();
+						        if (abbruch) throw new Exception("Abbruch");
 						        Thread.Sleep(1);
 					        }
                             if (timeout == 2000) throw new Exception("timeout");
 					        // Only sent lines count here, so a file with comment lines stays below
-					        // 99 until the final 100.
-					        size = size + line.Length + 2;
+					        // 99 until the final 100. At most the file length, as above.
+					        size = Math.Min(size + line.Length + 2, fileInfo.Length);
 					        // Multiplication happens before division in long arithmetic. Example:
 					        // half the file sent gives 9 + 45 = 54.
 					        progressBar.Value = (int)(9 + 90*size / fileInfo.Length);
@@ -363,7 +368,7 @@ namespace NortaRel {
 			        // Closed here so the 8 s wait does not hold the port. The second Close in
 			        // finally is wrapped in try.
 			        serialPort.Close();
-			        Debug((string)comboBox_COMPort.SelectedItem + " Closed\r\n", Color.Black);
+			        Debug(comboBox_COMPort.Text + " Closed\r\n", Color.Black);
                     //wait the typical 8 seconds the PIC takes to re-initialise itself
                     Thread.Sleep(8000);
 			        Debug("Update completed", Color.Black);
@@ -395,7 +400,7 @@ namespace NortaRel {
         }
 
         private void button_Cancel_Click(object sender, EventArgs e) {
-			if (isUpdating) throw new Exception("Abbruch");
+			if (isUpdating) abbruch = true;
 		}
     }
 

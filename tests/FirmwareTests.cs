@@ -44,6 +44,14 @@ namespace NortaRel.Tests
             return (string)form.Invoke((Func<string>)(() => Field<RichTextBox>(form, "richTextBox_Debug").Text));
         }
 
+        /// <summary>Waits for the message box with this caption and answers it with OK.</summary>
+        static void Confirm(Form_FirmwaredownloadTTx form, string caption)
+        {
+            Func<Form> box = () => (Form)form.Invoke((Func<Form>)(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == caption)));
+            Assert.True(StandIn.Until(() => box() != null, 10000));
+            form.Invoke((Action)(() => box().DialogResult = DialogResult.OK));
+        }
+
         [Fact]
         public void Configurator_AfterTheDownloadModePrompt_GetsEveryLine_AndTheUpdateCompletes()
         {
@@ -51,9 +59,7 @@ namespace NortaRel.Tests
             using (StandIn standIn = new StandIn(Lists.Example, 60))
             {
                 Form_FirmwaredownloadTTx form = Download(Form_FirmwaredownloadTTx.TTTyp.TTP, standIn.File(Hex, "TTP_test.hex"));
-                Func<Form> prompt = () => (Form)form.Invoke((Func<Form>)(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == language.Downloadmodus)));
-                Assert.True(StandIn.Until(() => prompt() != null, 10000));
-                form.Invoke((Action)(() => prompt().DialogResult = DialogResult.OK));
+                Confirm(form, language.Downloadmodus);
                 Assert.True(standIn.Saw("FIRMWARE written: 3 line(s)"));
                 Assert.True(StandIn.Until(() => Log(form).EndsWith("Update completed"), 15000));
                 form.Invoke((Action)form.Close);
@@ -74,6 +80,39 @@ namespace NortaRel.Tests
                 Assert.Contains("Waiting for program...", log);
                 Assert.Contains("Firmware written", log);
                 Assert.DoesNotContain("FAILED", log);
+                form.Invoke((Action)form.Close);
+            }
+        }
+
+        [Theory]
+        [InlineData(Form_FirmwaredownloadTTx.TTTyp.TTP)]
+        [InlineData(Form_FirmwaredownloadTTx.TTTyp.TTRE)]
+        public void LfLineEnds_AndNoLastLineEnd_StillComplete(Form_FirmwaredownloadTTx.TTTyp typ)
+        {
+            using (StandIn standIn = new StandIn(Lists.Example, 60))
+            {
+                Form_FirmwaredownloadTTx form = Download(typ, standIn.File(":020000040000FA\n:0400000012345678E8\n:00000001FF", "TTx_lf.hex"));
+                if (typ == Form_FirmwaredownloadTTx.TTTyp.TTP) Confirm(form, language.Downloadmodus);
+                Assert.True(standIn.Saw("FIRMWARE written: 3 line(s)"));
+                Assert.True(StandIn.Until(() => Log(form).Contains(typ == Form_FirmwaredownloadTTx.TTTyp.TTP ? "Update completed" : StandIn.Port + " Closed"), 15000));
+                Assert.DoesNotContain("FAILED", Log(form));
+                form.Invoke((Action)form.Close);
+            }
+        }
+
+        [Fact]
+        public void Cancel_DuringTheDownload_EndsIt_AsFailed()
+        {
+            string hex = string.Concat(Enumerable.Repeat(":10000000000000000000000000000000000000F0\r\n", 3000)) + ":00000001FF\r\n";
+            using (StandIn standIn = new StandIn(Lists.Example, 60))
+            {
+                Form_FirmwaredownloadTTx form = Download(Form_FirmwaredownloadTTx.TTTyp.TTP, standIn.File(hex, "TTP_big.hex"));
+                Confirm(form, language.Downloadmodus);
+                Assert.True(StandIn.Until(() => (int)form.Invoke((Func<int>)(() => Field<ProgressBar>(form, "progressBar").Value)) > 20, 20000));
+                form.BeginInvoke((Action)(() => Field<Button>(form, "button_Cancel").PerformClick()));
+                Confirm(form, "Update FAILED");
+                Assert.Contains("Abbruch", Log(form));
+                Assert.False(standIn.Saw("FIRMWARE written", 2000));
                 form.Invoke((Action)form.Close);
             }
         }
