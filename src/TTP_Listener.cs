@@ -129,7 +129,7 @@ namespace NortaRel
                         {
                             TTPList.Remove(portName);
                             if (TTPDetached != null)
-                                TTPDetached(this, new TTP_EventArgs(ttp.PortName));
+                                TTPDetached(this, new TTP_EventArgs(portName));
                         }
                     }
                 }
@@ -240,6 +240,7 @@ namespace NortaRel
                 {
                     Global.debug("System resumed --> port " + ttp.PortName + " opened", false);
                     ttp.PortOpen(ttp.PortName);
+                    WasOpenBeforeSuspend = false;
                 }
             }
         }
@@ -279,9 +280,10 @@ namespace NortaRel
 
             List<string> ttuPortNames = new List<string>(SerialPort.GetPortNames());
             if (ttuPortNames.Count == 0) return new string[0];
+            RegistryKey rk2 = null;
             try
             {
-                RegistryKey rk2 = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\services\\usbser\\Enum");
+                rk2 = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\services\\usbser\\Enum");
                 if (rk2 == null) return new string[0];
                 // The driver's Enum key stores a Count plus values "0" to Count-1, each naming a
                 // device instance; e.g. Count 2 reads values "0" and "1".
@@ -295,7 +297,11 @@ namespace NortaRel
                     // The instance's Device Parameters key holds the COM name assigned to it.
                     string deviceParameter = "SYSTEM\\CurrentControlSet\\Enum\\" + portName + "\\Device Parameters";
                     RegistryKey deviceParameterKey = Registry.LocalMachine.OpenSubKey(deviceParameter);
+                    // An instance without that key or value is skipped; the others still count.
+                    if (deviceParameterKey == null) continue;
                     object devicePortName = deviceParameterKey.GetValue("PortName");
+                    deviceParameterKey.Close();
+                    if (devicePortName == null) continue;
                     string devicePortNameString = devicePortName.ToString();
                     if (ttuPortNames.Contains(devicePortNameString))
                         returnValue.Add(devicePortNameString);
@@ -307,6 +313,10 @@ namespace NortaRel
             {
                 Global.debug(ex);
                 return new string[0];
+            }
+            finally
+            {
+                if (rk2 != null) rk2.Close();
             }
         }
 
