@@ -144,9 +144,9 @@ namespace NortaRel
         /// Ergebnis true, wenn Ziffer != 0</summary>
         public static bool IsSerialnumberValid(uint Serialnumber)
         {
-            // Only the low 27 bits are tested, so 0x10000000 (prefix 1, number 0) counts as
-            // invalid.
-            return !((Serialnumber & 0x7FFFFFF) == 0);
+            // Only the low 28 bits (the number) are tested, so 0x10000000 (prefix 1, number 0)
+            // counts as invalid.
+            return !((Serialnumber & 0xFFFFFFF) == 0);
         }
 
 
