@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NortaRel.Tests
 {
-    /// <summary>Jobs 6 and 9-12: renumbering, transmitting the list, Run / Stop, Modus, firmware menu.</summary>
+    /// <summary>Renumbering, transmitting the list, Run / Stop, Modus, firmware menu.</summary>
     public class ConfigurationTests
     {
         static void RightClick(MainWindow w, int column, int row)

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NortaRel.Tests
 {
-    /// <summary>Job 12: the firmware dialog sends a hex file line by line, each answered with ACK.</summary>
+    /// <summary>The firmware dialog sends a hex file line by line, each answered with ACK.</summary>
     public class FirmwareTests
     {
         // Hex files have CR LF line ends: the progress counts 2 bytes for each.

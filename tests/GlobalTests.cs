@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NortaRel.Tests
 {
-    /// <summary>Job 14: serial number text, little-endian readers, the debug trace.</summary>
+    /// <summary>Serial number text, little-endian readers, the debug trace.</summary>
     public class GlobalTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NortaRel.Tests
 {
-    /// <summary>Jobs 2-5, 7 and 8: the module list, live monitoring, discovery, the receiver.</summary>
+    /// <summary>The module list, live monitoring, discovery, the receiver.</summary>
     public class MonitoringTests
     {
         [Fact]

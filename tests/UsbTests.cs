@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NortaRel.Tests
 {
-    /// <summary>Job 13: window messages handed to the UsbDetector that TTP_Listener made.</summary>
+    /// <summary>Window messages handed to the UsbDetector that TTP_Listener made.</summary>
     public class UsbTests
     {
         const int WM_DEVICECHANGE = 0x0219, WM_POWERBROADCAST = 0x0218;
