@@ -155,7 +155,7 @@ namespace NortaRel {
 					sr = new StreamReader(textBox_Firmwaredatei.Text);
 					progressBar.Value = 0;
 					if (richTextBox_Debug.TextLength > 0) Debug("\r\n\r\n", Color.Black);
-					Debug("Opening " + (string)comboBox_COMPort.SelectedItem +"\r\n", Color.Black);
+					Debug("Opening " + comboBox_COMPort.SelectedItem +"\r\n", Color.Black);
 					serialPort = new SerialPort((string)comboBox_COMPort.SelectedItem, 38400);
 					serialPort.Open();
 					button_Download.Enabled = false;
@@ -285,7 +285,7 @@ namespace NortaRel {
 						if (serialPort != null)
 						{
 							serialPort.Close();
-							Debug((string)comboBox_COMPort.SelectedItem + " Closed", Color.Black);
+							Debug(comboBox_COMPort.SelectedItem + " Closed", Color.Black);
 						}
 					}
 					catch { }

@@ -366,7 +366,7 @@ namespace NortaRel
         {
           // While the reported number differs from the target, the target is resent on every info
           // telegram until the relay confirms it.
-          Ttp.SendMessageRF(Class_TTP.PTYPE.ecNVW, Seriennummer, (UInt16)Repeater[Seriennummer].SollRepNum, 0x86, true);
+          Ttp.SendMessageRF(Class_TTP.PTYPE.ecNVW, Seriennummer, Repeater[Seriennummer].SollRepNum, 0x86, true);
         }
         if (Repeater[Seriennummer].Check1000)
         {
@@ -877,11 +877,7 @@ namespace NortaRel
               }
               else
               {
-                String text = (split[1]);
-
-                ModulValues ds = new ModulValues(text);
-
-                this.Module.Add(ts, ds);
+                this.Module.Add(ts, new ModulValues(split[1]));
                 dataGridView_Main.Rows.Add(new String[] { split[0] + " " + split[1] });
               }
 
@@ -1093,7 +1089,7 @@ namespace NortaRel
             ConfigurationCheckAdr = (UInt16)(995 + repeaterNumber * 5);
 
           UInt32 Serial = Key;
-          Ttp.WriteNV((UInt16)(repeaterNumber), 6, ref Serial, Class_TTP.KANAL.TRANSCEIVER, true);
+          Ttp.WriteNV(repeaterNumber, 6, ref Serial, Class_TTP.KANAL.TRANSCEIVER, true);
         }
 
         // Modul-Konfiguration schreiben
@@ -1148,7 +1144,7 @@ namespace NortaRel
         // Backup
         {
           // Reset des Empfängers
-          Ttp.DBW(ReceiverID, (UInt16)79, new UInt16[] { 1 }, 1, false);
+          Ttp.DBW(ReceiverID, 79, new UInt16[] { 1 }, 1, false);
 
           // Reset abwarten
           if (ConfigurationCheckAdr != 0)
@@ -1410,12 +1406,11 @@ namespace NortaRel
       }
 
       DateTime now = DateTime.UtcNow;
-      StartDate = (UInt16)(now.Day + DateTime.UtcNow.Month * 32 + (DateTime.UtcNow.Year - 2000) * 512);
+      StartDate = (UInt16)(now.Day + now.Month * 32 + (now.Year - 2000) * 512);
       
       Ttp.WriteNV(StartDate, 8, ref seriennummer, kanal, true);
       Adr = 9;
-      UInt16 val = 0;
-      Ttp.WriteNV(val, Adr, ref seriennummer, kanal, true);
+      Ttp.WriteNV(0, Adr, ref seriennummer, kanal, true);
     }
     #region toolStripComboBox_Inbetriebnahmeintervall
     /// <summary>
@@ -1493,7 +1488,7 @@ namespace NortaRel
 
       UpdateReceiverRegisteredRepeaterSystemnumber(Seriennummer);
       
-      Ttp.SendMessageRF(Class_TTP.PTYPE.ecNVW, Seriennummer, (UInt16)Repeater[Seriennummer].SollRepNum, 0x86, true);
+      Ttp.SendMessageRF(Class_TTP.PTYPE.ecNVW, Seriennummer, Repeater[Seriennummer].SollRepNum, 0x86, true);
       Repeater[Seriennummer].Check1000 = true;
       ChangeRepeaterNumberInLastLoadedFile(Seriennummer, Repeater[Seriennummer].SollRepNum);
 
