@@ -94,35 +94,35 @@ namespace NortaRel
             try
             {
                 if (txt.Length == 0) return 0;
-                string s2 = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyGroupSeparator;
+                string separator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyGroupSeparator;
                 // A no-break space separator (char 160) is replaced by "." so typed dots are
                 // accepted.
-                if (s2.Length > 0 && s2[0] == 160) s2 = ".";
-                if (!txt.Contains(s2))
+                if (separator.Length > 0 && separator[0] == 160) separator = ".";
+                if (!txt.Contains(separator))
                 {
                     ulong number;
                     if (!ulong.TryParse(txt, out number)) return 0;
                     // A plain number above 0xFFFFFFF (268435455) is read as prefix digit plus
                     // number. For example, "1001234567" becomes "1.001234567", giving prefix 1 and
                     // 1234567.
-                    if (number > 0xFFFFFFF) txt = txt.Insert(1, s2);
+                    if (number > 0xFFFFFFF) txt = txt.Insert(1, separator);
                 }
-                string[] s3 = txt.Split(new string[] { s2 }, StringSplitOptions.None);
-                if (s3.Length == 0)
+                string[] groups = txt.Split(new string[] { separator }, StringSplitOptions.None);
+                if (groups.Length == 0)
                 {
-                    if (txt.Contains(".")) s3 = txt.Split(new string[] { "." }, StringSplitOptions.None);
+                    if (txt.Contains(".")) groups = txt.Split(new string[] { "." }, StringSplitOptions.None);
                 }
                 // With two or four groups, the first is the prefix, so "234.567" is taken as
                 // prefix 234 and returns 0.
-                if (s3.Length == 4 || s3.Length == 2) n = 1;
-                foreach (string s5 in s3)
+                if (groups.Length == 4 || groups.Length == 2) n = 1;
+                foreach (string group in groups)
                 {
                     uint i = 0;
-                    if (!uint.TryParse(s5, out i)) return 0;
+                    if (!uint.TryParse(group, out i)) return 0;
                     if (n == 1)
                     {
                         if (i > 8) return 0;
-                        n = (uint)i << 28;
+                        n = i << 28;
                     }
                     else
                     {
