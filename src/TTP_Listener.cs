@@ -39,7 +39,7 @@ namespace NortaRel
             usbDetector.QueryRemove += usbDetector_QueryRemove;
             usbDetector.PowerMessage += usbDetector_PowerMessage;
 
-            fillTTUMap();
+            fillTTPMap();
 
             try
             {
@@ -117,7 +117,7 @@ namespace NortaRel
                 Global.debug("oldTTPList: " + String.Join("; ", oldttplist), false);
                 Thread.Sleep(25);
 
-                fillTTUMap();
+                fillTTPMap();
                 foreach (string portName in new List<string>(TTPList))
                 {
                     if (!oldttplist.Contains(portName))
@@ -252,7 +252,7 @@ namespace NortaRel
         /// Rebuilds the list from scratch, so ports that disappeared are dropped; duplicates are
         /// skipped.
         /// </summary>
-        void fillTTUMap()
+        void fillTTPMap()
         {
             TTPList.Clear();
             foreach (string portName in GetPortNames())
@@ -278,24 +278,24 @@ namespace NortaRel
 
             int maxEntry;
 
-            List<string> ttuPortNames = new List<string>(SerialPort.GetPortNames());
-            if (ttuPortNames.Count == 0) return new string[0];
-            RegistryKey rk2 = null;
+            List<string> serialPortNames = new List<string>(SerialPort.GetPortNames());
+            if (serialPortNames.Count == 0) return new string[0];
+            RegistryKey enumKey = null;
             try
             {
-                rk2 = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\services\\usbser\\Enum");
-                if (rk2 == null) return new string[0];
+                enumKey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\services\\usbser\\Enum");
+                if (enumKey == null) return new string[0];
                 // The driver's Enum key stores a Count plus values "0" to Count-1, each naming a
                 // device instance; e.g. Count 2 reads values "0" and "1".
-                maxEntry = (int)rk2.GetValue("Count");
+                maxEntry = (int)enumKey.GetValue("Count");
                 if (maxEntry == 0) return new string[0];
 
-                string portName;
+                string deviceInstance;
                 for (int i = 0; i < maxEntry; i++)
                 {
-                    portName = (string)rk2.GetValue(i.ToString());
+                    deviceInstance = (string)enumKey.GetValue(i.ToString());
                     // The instance's Device Parameters key holds the COM name assigned to it.
-                    string deviceParameter = "SYSTEM\\CurrentControlSet\\Enum\\" + portName + "\\Device Parameters";
+                    string deviceParameter = "SYSTEM\\CurrentControlSet\\Enum\\" + deviceInstance + "\\Device Parameters";
                     RegistryKey deviceParameterKey = Registry.LocalMachine.OpenSubKey(deviceParameter);
                     // An instance without that key or value is skipped; the others still count.
                     if (deviceParameterKey == null) continue;
@@ -303,7 +303,7 @@ namespace NortaRel
                     deviceParameterKey.Close();
                     if (devicePortName == null) continue;
                     string devicePortNameString = devicePortName.ToString();
-                    if (ttuPortNames.Contains(devicePortNameString))
+                    if (serialPortNames.Contains(devicePortNameString))
                         returnValue.Add(devicePortNameString);
                 }
                 Global.debug("GetPortNames: " + String.Join("; ", returnValue), false);
@@ -316,7 +316,7 @@ namespace NortaRel
             }
             finally
             {
-                if (rk2 != null) rk2.Close();
+                if (enumKey != null) enumKey.Close();
             }
         }
 
