@@ -74,33 +74,37 @@ namespace NortaRel.Tests
 
                 RightClick(w, 0, 0);
                 ttp.Type("place 000,012,345");
-                w.Begin(() => w.Call("runToolStripMenuItem_Click", null, EventArgs.Empty));
+                // Under Mono a dialog leaves OpenForms before its ShowDialog returns, so each step
+                // waits for the menu handler before it starts the next one.
+                IAsyncResult step = w.Begin(() => w.Call("runToolStripMenuItem_Click", null, EventArgs.Empty));
                 Assert.True(w.Until(() => w.Dialog() is Form_Press_GO));
                 ttp.Type("go");
                 Assert.True(ttp.Saw("OPR 000,012,345 mode 4 minutes 120 (run)"));
                 Assert.True(ttp.Saw("NVW 000,012,345 NV 8 = "));
-                Assert.True(w.Until(() => w.Dialog() == null));
+                Assert.True(w.Until(() => step.IsCompleted));
 
                 // Cancel: nothing is sent.
-                w.Begin(() => w.Call("stopToolStripMenuItem_Click", null, EventArgs.Empty));
+                step = w.Begin(() => w.Call("stopToolStripMenuItem_Click", null, EventArgs.Empty));
                 Assert.True(w.Until(() => w.Dialog() is Form_Press_GO));
                 w.Ui(() => ((Button)w.Dialog().CancelButton).PerformClick());
-                Assert.True(w.Until(() => w.Dialog() == null));
+                Assert.True(w.Until(() => step.IsCompleted));
 
                 // The TTP lies on another module: a message, and nothing is sent.
                 ttp.Type("place 000,012,346");
-                w.Begin(() => w.Call("stopToolStripMenuItem_Click", null, EventArgs.Empty));
+                step = w.Begin(() => w.Call("stopToolStripMenuItem_Click", null, EventArgs.Empty));
                 Assert.True(w.Until(() => w.Dialog() is Form_Press_GO));
                 ttp.Type("go");
                 Assert.True(w.Until(() => w.Dialog(language.Kommunikationsfehler) != null));
-                w.Ui(() => w.Dialog().Close());
+                w.Ui(() => w.Dialog(language.Kommunikationsfehler).Close());
+                Assert.True(w.Until(() => step.IsCompleted));
                 Assert.DoesNotContain(ttp.Lines, l => l.Contains("(stop)"));
 
                 ttp.Type("place 000,012,345");
-                w.Begin(() => w.Call("stopToolStripMenuItem_Click", null, EventArgs.Empty));
+                step = w.Begin(() => w.Call("stopToolStripMenuItem_Click", null, EventArgs.Empty));
                 Assert.True(w.Until(() => w.Dialog() is Form_Press_GO));
                 ttp.Type("go");
                 Assert.True(ttp.Saw("OPR 000,012,345 mode 0 minutes 0 (stop)"));
+                Assert.True(w.Until(() => step.IsCompleted));
             }
         }
 

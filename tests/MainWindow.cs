@@ -45,10 +45,13 @@ namespace NortaRel.Tests
             Form.Invoke(a);
         }
 
-        /// <summary>Starts an action on the window's thread without waiting (it may open a dialog).</summary>
-        public void Begin(Action a)
+        /// <summary>
+        /// Starts an action on the window's thread without waiting (it may open a dialog); the
+        /// result is completed once the action has returned.
+        /// </summary>
+        public IAsyncResult Begin(Action a)
         {
-            Form.BeginInvoke(a);
+            return Form.BeginInvoke(a);
         }
 
         public object Call(string method, params object[] args)
